@@ -6,6 +6,7 @@ using Mapster;
 using Newtonsoft.Json;
 using Sunny.UI;
 using WebView2.DevTools.Dom;
+using Obsalin.Shared;
 namespace Obsalin
 {
     public partial class FrmOrpiCom : FrmWithCallBack

@@ -2,7 +2,6 @@ using AngleSharp.Html.Dom;
 using Microsoft.Web.WebView2.Core;
 using Mapster;
 using Newtonsoft.Json;
-using Serenity.Services;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

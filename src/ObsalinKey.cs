@@ -1,0 +1,9 @@
+namespace Obsalin
+{
+    public enum ObsalinKey
+    {
+        SUCCESS,
+        ERROR,
+        WARNING
+    }
+}
