@@ -18,7 +18,7 @@ namespace Obsalin
         {
             Progres = new ProgressBar { Dock = DockStyle.Top };
             timerSaveSetting = new Timer();
-            BtnOptions = new Button { Name = nameof(BtnOptions), Text = Translations.Current.Options, AutoSize = true };
+            BtnOptions = new Button { Text = Translations.Current.Options, AutoSize = true };
             BtnStart.Text = Translations.Current.Start;
             BtnStart.AutoSize = true;
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };

@@ -18,9 +18,9 @@ namespace Obsalin
         public BrowserHost Browser = new BrowserHost();
         public WebView2DevToolsContext Driver;
         public ScrapeResult Result;
-        protected ListBox LstLog = new ListBox { Name = nameof(LstLog) };
-        protected Label LblStatus = new Label { Name = nameof(LblStatus) };
-        protected Button BtnStart = new Button { Name = nameof(BtnStart) };
+        protected ListBox LstLog = new ListBox();
+        protected Label LblStatus = new Label();
+        protected Button BtnStart = new Button();
 
         public FrmWithCallBack(AppSession session, string sessionFile, Delegate frmMenu)
         {
@@ -40,7 +40,6 @@ namespace Obsalin
         public void AddLog(string text, ObsalinKey key, bool save)
         {
             LstLog.Items.Add(string.Format("{0:HH:mm:ss} {1} {2}", DateTime.Now, key, text));
-            LstLog.TopIndex = LstLog.Items.Count - 1;
             if (save) Session.Logs.Add(new Log { Time = DateTime.Now, Text = text, Key = key });
         }
 
