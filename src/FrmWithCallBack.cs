@@ -25,6 +25,8 @@ namespace Obsalin
         public FrmWithCallBack(AppSession session, string sessionFile, Delegate frmMenu)
         {
             Session = session;
+            // A session saved during a run opens stopped, so that Start starts it.
+            Session.IsProcessing = false;
             Account = session.Code;
             SessionFile = sessionFile;
             FrmMenu = frmMenu;
