@@ -119,7 +119,7 @@ namespace Obsalin
                                 data.Address = data.Address.ReplaceByEmpty("\n");
                                 if (data.Postal.IsNotNullOrEmpty())
                                 {
-                                    data.Address = data.Address.ReplaceByEmpty(data.Postal, " ").Trim();
+                                    data.Address = data.Address.ReplaceByEmpty(data.Postal).Trim();
                                 }
 
                             }
@@ -204,7 +204,7 @@ namespace Obsalin
                             step = 19;
                             Session.Targets.RemoveAll(x => x.Url == data.Url);
                             Result.AddData(data);
-                            Session.LastUpdate = DateTime.Now;
+                            Session.LastUpdate = DateTime.UtcNow;
                             SaveSession(false);
                             FrmMenu.DynamicInvoke(Account, Result.Datas.Count.ToString());
                             step = 20;
@@ -231,7 +231,7 @@ namespace Obsalin
                 StopScrape();
                 timerSaveSetting.Enabled = false;
                 Session.LastProcess = "";
-                Session.LastUpdate = DateTime.Now;
+                Session.LastUpdate = DateTime.UtcNow;
                 SaveSession(false);
                 step = 24;
 

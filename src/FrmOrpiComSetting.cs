@@ -134,7 +134,7 @@ namespace Obsalin
             IsSaveOnlyHasPhone.Text = translations.IsSaveOnlyHasPhone;
 
             LblInterval.Text = translations.Interval;
-            LblIntervalList.Text = translations.GetDetail;
+            LblIntervalList.Text = translations.GetList;
             LblIntervalNextPage.Text = translations.NextPage;
             LblIntervalDetail.Text = translations.GetDetail;
 

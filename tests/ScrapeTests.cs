@@ -45,7 +45,7 @@ namespace OrpiCom.Tests
                 Assert.Equal(3, saved.Results.Count);
                 var etoile = saved.Results[1];
                 Assert.Equal(
-                    new[] { "Agence Etoile", "75008", "etoile@example.org", "etoile.jpg", "48.87", "2.30", "Etoile,12avenueFochParis", "Etoile, 12 avenue Foch 75008 Paris", "4.5", "Etoile, 12 avenue Foch 75008 Paris", "agence", "Real estate", "+33142000001" },
+                    new[] { "Agence Etoile", "75008", "etoile@example.org", "etoile.jpg", "48.87", "2.30", "Etoile, 12 avenue Foch  Paris", "Etoile, 12 avenue Foch 75008 Paris", "4.5", "Etoile, 12 avenue Foch 75008 Paris", "agence", "Real estate", "+33142000001" },
                     new[] { etoile.Name, etoile.Postal, etoile.Email, etoile.Photo, etoile.Latitude, etoile.Longitude, etoile.Address, etoile.City, etoile.Rating, etoile.Reviews, etoile.Search, etoile.Category, etoile.Phone });
                 var bellecour = saved.Results[2];
                 // Its own phone fails the initial filter, so Phone2 moves up.
