@@ -63,7 +63,7 @@ namespace Obsalin
             ClientSize = new System.Drawing.Size(560, 380);
             StartPosition = FormStartPosition.CenterParent;
 
-            Load += FrmAutomartLkSetting_Load;
+            Load += FrmOrpiComSetting_Load;
             PhoneFormat.SelectedIndexChanged += PhoneFormat_SelectedIndexChanged;
             FilterPhoneInitial.TextChanged += FilterPhoneInitial_TextChanged;
             IsSaveOnlyHasPhone.CheckedChanged += IsSaveOnlyHasPhone_CheckedChanged;

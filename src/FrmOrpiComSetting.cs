@@ -72,7 +72,7 @@ namespace Obsalin
             if (SdhInit) SetFilterPhoneInitial();
         }
 
-        private void FrmAutomartLkSetting_Load(object sender, EventArgs e)
+        private void FrmOrpiComSetting_Load(object sender, EventArgs e)
         {
             SetCfg(Session.Cfg);
             SdhInit = true;
