@@ -16,7 +16,7 @@ namespace Obsalin
     public partial class FrmOrpiComSetting : UIEditForm
     {
         AppSession Session;
-        bool SdhInit = false;
+        bool IsLoaded = false;
 
         private System.ComponentModel.IContainer components = null;
         private UITabControl Tab1;
@@ -69,13 +69,13 @@ namespace Obsalin
         private void PhoneFormat_SelectedIndexChanged(object sender, EventArgs e)
         {
             Session.Cfg.PhoneFormat = PhoneFormat.Text;
-            if (SdhInit) SetFilterPhoneInitial();
+            if (IsLoaded) SetFilterPhoneInitial();
         }
 
         private void FrmOrpiComSetting_Load(object sender, EventArgs e)
         {
             SetCfg(Session.Cfg);
-            SdhInit = true;
+            IsLoaded = true;
             SetFilterPhoneInitial();
         }
 
@@ -92,7 +92,7 @@ namespace Obsalin
 
         private void FilterPhoneInitial_TextChanged(object sender, EventArgs e)
         {
-            if (SdhInit) SetFilterPhoneInitial();
+            if (IsLoaded) SetFilterPhoneInitial();
         }
 
         public void SetCfg(AppSettings cfg)
