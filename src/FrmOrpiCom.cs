@@ -39,7 +39,7 @@ namespace Obsalin
                     var data = target.Adapt<Lead>();
                     index += 1;
                     url = data.Url;
-                    AddLog(string.Format("{0} ({1}/{2}) {3}", Sunny.UI.BaseConfig<CT>.Current.GetDetail, index, total, data.Name), ObsalinKey.SUCCESS, true);
+                    AddLog(string.Format("{0} ({1}/{2}) {3}", BaseConfig<Translations>.Current.GetDetail, index, total, data.Name), ObsalinKey.SUCCESS, true);
 
                     // Navigate to detail page
                     await Browser.NavigateAndWaitAsync(data.Url, 30000);
@@ -52,7 +52,7 @@ namespace Obsalin
                     var duplicate = Result.Datas.Where(x => x.Url == data.Url).FirstOrDefault();
                     if (duplicate is not null)
                     {
-                        AddLog(string.Format("{0} - {1}#{2}", step, data.Url, Sunny.UI.BaseConfig<CT>.Current.DuplicateData), ObsalinKey.ERROR, true);
+                        AddLog(string.Format("{0} - {1}#{2}", step, data.Url, BaseConfig<Translations>.Current.DuplicateData), ObsalinKey.ERROR, true);
                         Session.Targets.RemoveAll(x => x.Sku == data.Sku);
                     }
                     else
@@ -82,7 +82,7 @@ namespace Obsalin
                         var duplicateName = Result.Datas.Where(x => x.Name == data.Name).FirstOrDefault();
                         if (duplicateName is not null)
                         {
-                            AddLog(string.Format("{0} - {1}#{2}", step, data.Url, Sunny.UI.BaseConfig<CT>.Current.DuplicateData), ObsalinKey.ERROR, true);
+                            AddLog(string.Format("{0} - {1}#{2}", step, data.Url, BaseConfig<Translations>.Current.DuplicateData), ObsalinKey.ERROR, true);
                             Session.Targets.RemoveAll(x => x.Url == data.Url);
                         }
                         else
@@ -247,7 +247,7 @@ namespace Obsalin
                 step = 25;
                 Browser.WebView.CoreWebView2.Navigate(url);
 
-                var strComplete = BaseConfig<CT>.Current.Completed.Replace("{0}", this.ToolName);
+                var strComplete = BaseConfig<Translations>.Current.Completed.Replace("{0}", this.ToolName);
 
                 AddLog(strComplete, ObsalinKey.SUCCESS, true);
                 ShowSuccessDialog(strComplete, true);
