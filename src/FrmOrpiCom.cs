@@ -62,9 +62,7 @@ namespace Obsalin
                         var elmPhone = await WebView2Helper.FindElementSafe(Driver,"________ ________ _____ __________ ________ _____ _",true);
                         if (elmPhone is not null)
                         {
-                            var value = await elmPhone.GetAttributeAsync("__ ____ _________");
-
-                            data.Phone = value;
+                            data.Phone = await elmPhone.GetAttributeAsync("__ ____ _________");
                             data.Phone = data.Phone.ReplaceByEmpty("____");
                         }
 
@@ -133,8 +131,7 @@ namespace Obsalin
                             var elmRating = await WebView2Helper.FindElementSafe(Driver, "other css selector", true);
                             if (elmRating is not null)
                             {
-                                var value = await elmRating.EvaluateFunctionAsync<string>("e => e.getAttribute('aria-label')", elmRating);
-                                data.Rating = value;
+                                data.Rating = await elmRating.EvaluateFunctionAsync<string>("e => e.getAttribute('aria-label')", elmRating);
                             }
 
                             var elmReview = await WebView2Helper.FindElementSafe(Driver, "other css selector", true);
